@@ -144,8 +144,7 @@ namespace SqlServerCmd
         public static bool ExecuteNonQuery(string connType, string sql)
         {
             if (InitSystem() == false) return false;
-            // connType is accepted but not passed on, so this runs on the default connection.
-            return DataLink.ExecuteNonQuery(sql);
+            return DataLink.ExecuteNonQuery(connType, sql);
         }
         /// <summary>
         /// 执行Sql语句，返回执行后影响的行数
