@@ -238,7 +238,7 @@ namespace SqlServerCmd
         public static void OpenExcel(string fileExcel)
         {
             if (!File.Exists(fileExcel)) return;
-            Process.Start(fileExcel);
+            Process.Start(new ProcessStartInfo(fileExcel) { UseShellExecute = true });
         }
 
         /// <summary>
