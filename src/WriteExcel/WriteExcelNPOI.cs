@@ -3659,7 +3659,7 @@ namespace WriteExcel {
             DataTable dt3 = ds.Tables[2];
 
             byte[] bytesModel;
-            SqlServerCmd.SqlCmdExcel.FileSelectBytes( code, out tablename, out fileExtension, out bytesModel );
+            SqlServerCmd.SqlCmdExcel.FileSelectBytes( connType, code, out tablename, out fileExtension, out bytesModel );
             WriteExcel_03( bytesModel, fileExtension, dt1, dt2, dt3, out bytesFile );
         }
 
@@ -3885,7 +3885,7 @@ namespace WriteExcel {
             DataTable dt1 = ds.Tables[0];
             DataTable dt2 = ds.Tables[1];
 
-            SqlServerCmd.SqlCmdExcel.FileSelectBytes( code, out tablename, out fileExtension, out byte[] bytesModel );
+            SqlServerCmd.SqlCmdExcel.FileSelectBytes( connType, code, out tablename, out fileExtension, out byte[] bytesModel );
             WriteExcel_02( bytesModel, fileExtension, dt1, dt2, out bytesFile );
         }
         /// <summary>
@@ -4033,7 +4033,7 @@ namespace WriteExcel {
             DataTable dt2 = ds.Tables[1];
             DataTable dt3 = ds.Tables[2];
 
-            SqlServerCmd.SqlCmdExcel.FileSelectBytes( code, out tablename, out fileExtension, out byte[] bytesModel );
+            SqlServerCmd.SqlCmdExcel.FileSelectBytes( connType, code, out tablename, out fileExtension, out byte[] bytesModel );
             WriteExcel_04( bytesModel, fileExtension, dt1, dt2, dt3, out bytesFile );
         }
 
