@@ -2270,11 +2270,6 @@ namespace WriteExcel {
                     for ( int j = 0; j < dt_prop.Rows.Count; j++ ) {
                         drModularData = dtModularData.NewRow();
                         for ( int k = 0; k < dtModularData.Columns.Count; k++ ) {
-                            // Stops at dt_prop's column count, so labels beyond that many stay
-                            // empty even if their property exists.
-                            if ( k >= dt_prop.Columns.Count ) {
-                                break;
-                            }
                             lable = dtModularData.Columns[k].ColumnName;
                             // The property is looked up by name, not by position; a property
                             // missing from dt_prop leaves that cell empty.
