@@ -2811,10 +2811,8 @@ namespace WriteExcel {
                 }
                 firstBodyRow = 1;//表体第一行
                 WriteBody_06( sheet, dt1, dt2, firstBodyRow );//表体
-                int rowCount = dt1.Rows.Count + dt2.Rows.Count;
-                // rowCount is used as a column count here, so columns are auto-sized up to the sum
-                // of both tables' row counts.
-                Sheet_AutoSizeColumn( sheet, rowCount );
+                // Every column of the header row is auto-sized.
+                Sheet_AutoSizeColumn( sheet, row.LastCellNum );
 
                 OutExcelFileMemoryStream( wk, out bytesFile );
             } catch {
