@@ -4934,6 +4934,8 @@ namespace WriteExcel {
                                 new CellRangeAddress(
                                     cellAddresses.FirstRow + k + 1, cellAddresses.FirstRow + k + 1, cellAddresses.FirstColumn, cellAddresses.LastColumn ) );
                         }
+                        // The columns after the range move right by its extra width.
+                        mergeOffset += cellAddresses.LastColumn - cellAddresses.FirstColumn;
                         // Reset after each range so the next plain column is written at its own
                         // index.
                         cellAddresses = null;
