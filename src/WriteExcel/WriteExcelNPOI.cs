@@ -3018,6 +3018,8 @@ namespace WriteExcel {
                     XSSFWorkbook xssfWorkbook = new XSSFWorkbook();
                     fileExtension = "xlsx";
                     sheet = xssfWorkbook.CreateSheet( "Sheet1" );
+                    WriteHead2005_Style_border( xssfWorkbook );
+                    WriteHead2005_Style_center( xssfWorkbook );
                     WriteHead2005FirstRow( sheet, 0, dt1 );
                     // Each section uses its own row count plus 2 rows: a title row and a
                     // column-name row. Example: 10 station rows start the station section at row
@@ -3058,7 +3060,7 @@ namespace WriteExcel {
                 CellRangeAddress titleRange = new CellRangeAddress( 0, 0, 0, 10 );
                 sheet.AddMergedRegion( titleRange );
                 titleCell.SetCellValue( tableTitle );
-                ( (HSSFSheet)sheet ).SetEnclosedBorderOfRegion( titleRange, BorderStyle.Thin, HSSFColor.Black.Index );
+                SetEnclosedBorderOfRegion( sheet, titleRange );
                 titleCell.CellStyle = CellStyle_Border;
                 // Alignment is set on the shared CellStyle_Border, so every cell using that style
                 // is centered too.
@@ -3075,28 +3077,28 @@ namespace WriteExcel {
                 ICell cell = row1.CreateCell( 0 );
                 CellRangeAddress range = new CellRangeAddress( 1, 1, 0, 1 );
                 sheet.AddMergedRegion( range );
-                ( (HSSFSheet)sheet ).SetEnclosedBorderOfRegion( range, BorderStyle.Thin, HSSFColor.Black.Index );
+                SetEnclosedBorderOfRegion( sheet, range );
                 cell.CellStyle = CellStyle_Border;
                 cell.SetCellValue( "订单号:" );
 
                 cell = row1.CreateCell( 2 );
                 range = new CellRangeAddress( 1, 1, 2, 4 );
                 sheet.AddMergedRegion( range );
-                ( (HSSFSheet)sheet ).SetEnclosedBorderOfRegion( range, BorderStyle.Thin, HSSFColor.Black.Index );
+                SetEnclosedBorderOfRegion( sheet, range );
                 cell.CellStyle = CellStyle_Border;
                 cell.SetCellValue( orderNo );
 
                 cell = row1.CreateCell( 5 );
                 range = new CellRangeAddress( 1, 1, 5, 6 );
                 sheet.AddMergedRegion( range );
-                ( (HSSFSheet)sheet ).SetEnclosedBorderOfRegion( range, BorderStyle.Thin, HSSFColor.Black.Index );
+                SetEnclosedBorderOfRegion( sheet, range );
                 cell.CellStyle = CellStyle_Border;
                 cell.SetCellValue( "发动机号:" );
 
                 cell = row1.CreateCell( 7 );
                 range = new CellRangeAddress( 1, 1, 7, 10 );
                 sheet.AddMergedRegion( range );
-                ( (HSSFSheet)sheet ).SetEnclosedBorderOfRegion( range, BorderStyle.Thin, HSSFColor.Black.Index );
+                SetEnclosedBorderOfRegion( sheet, range );
                 cell.CellStyle = CellStyle_Border;
                 cell.SetCellValue( engineNo );
 
@@ -3105,28 +3107,28 @@ namespace WriteExcel {
                 cell = row2.CreateCell( 0 );
                 range = new CellRangeAddress( 2, 2, 0, 1 );
                 sheet.AddMergedRegion( range );
-                ( (HSSFSheet)sheet ).SetEnclosedBorderOfRegion( range, BorderStyle.Thin, HSSFColor.Black.Index );
+                SetEnclosedBorderOfRegion( sheet, range );
                 cell.CellStyle = CellStyle_Border;
                 cell.SetCellValue( "发动机型号:" );
 
                 cell = row2.CreateCell( 2 );
                 range = new CellRangeAddress( 2, 2, 2, 4 );
                 sheet.AddMergedRegion( range );
-                ( (HSSFSheet)sheet ).SetEnclosedBorderOfRegion( range, BorderStyle.Thin, HSSFColor.Black.Index );
+                SetEnclosedBorderOfRegion( sheet, range );
                 cell.CellStyle = CellStyle_Border;
                 cell.SetCellValue( engineType );
 
                 cell = row2.CreateCell( 5 );
                 range = new CellRangeAddress( 2, 2, 5, 6 );
                 sheet.AddMergedRegion( range );
-                ( (HSSFSheet)sheet ).SetEnclosedBorderOfRegion( range, BorderStyle.Thin, HSSFColor.Black.Index );
+                SetEnclosedBorderOfRegion( sheet, range );
                 cell.CellStyle = CellStyle_Border;
                 cell.SetCellValue( "上线时间:" );
 
                 cell = row2.CreateCell( 7 );
                 range = new CellRangeAddress( 2, 2, 7, 10 );
                 sheet.AddMergedRegion( range );
-                ( (HSSFSheet)sheet ).SetEnclosedBorderOfRegion( range, BorderStyle.Thin, HSSFColor.Black.Index );
+                SetEnclosedBorderOfRegion( sheet, range );
                 cell.CellStyle = CellStyle_Border;
                 cell.SetCellValue( onlineTime );
 
@@ -3135,7 +3137,7 @@ namespace WriteExcel {
                 cell = row3.CreateCell( 0 );
                 range = new CellRangeAddress( 3, 3, 0, 10 );
                 sheet.AddMergedRegion( range );
-                ( (HSSFSheet)sheet ).SetEnclosedBorderOfRegion( range, BorderStyle.Thin, HSSFColor.Black.Index );
+                SetEnclosedBorderOfRegion( sheet, range );
                 cell.CellStyle = CellStyle_Border;
             } catch {
             }
@@ -3153,7 +3155,7 @@ namespace WriteExcel {
                 ICell titleCell = titleRow.CreateCell( 0 );
                 CellRangeAddress titleRange = new CellRangeAddress( startIndex, startIndex, 0, 10 );
                 sheet.AddMergedRegion( titleRange );
-                ( (HSSFSheet)sheet ).SetEnclosedBorderOfRegion( titleRange, BorderStyle.Thin, HSSFColor.Black.Index );
+                SetEnclosedBorderOfRegion( sheet, titleRange );
                 titleCell.CellStyle = CellStyle_Border;
                 titleCell.SetCellValue( "过站信息" );
 
@@ -3168,7 +3170,7 @@ namespace WriteExcel {
                     cell = headRow.CreateCell( firstCol );
                     CellRangeAddress range = new CellRangeAddress( startIndex + 1, startIndex + 1, firstCol, firstCol + 1 );
                     sheet.AddMergedRegion( range );
-                    ( (HSSFSheet)sheet ).SetEnclosedBorderOfRegion( range, BorderStyle.Thin, HSSFColor.Black.Index );
+                    SetEnclosedBorderOfRegion( sheet, range );
                     cell.CellStyle = CellStyle_Border;
                     cell.SetCellValue( columnNames[c] );
                 }
@@ -3185,7 +3187,7 @@ namespace WriteExcel {
                         cell = row.CreateCell( firstCol );
                         CellRangeAddress range = new CellRangeAddress( rowIndex, rowIndex, firstCol, firstCol + 1 );
                         sheet.AddMergedRegion( range );
-                        ( (HSSFSheet)sheet ).SetEnclosedBorderOfRegion( range, BorderStyle.Thin, HSSFColor.Black.Index );
+                        SetEnclosedBorderOfRegion( sheet, range );
                         cell.CellStyle = CellStyle_Border;
                         // Each row must have a column for every listed name, or the indexer throws
                         // and the remaining rows are not written.
@@ -3208,7 +3210,7 @@ namespace WriteExcel {
                 ICell titleCell = titleRow.CreateCell( 0 );
                 CellRangeAddress titleRange = new CellRangeAddress( startIndex, startIndex, 0, 10 );
                 sheet.AddMergedRegion( titleRange );
-                ( (HSSFSheet)sheet ).SetEnclosedBorderOfRegion( titleRange, BorderStyle.Thin, HSSFColor.Black.Index );
+                SetEnclosedBorderOfRegion( sheet, titleRange );
                 titleCell.CellStyle = CellStyle_Border;
                 titleCell.SetCellValue( "物料信息" );
 
@@ -3222,7 +3224,7 @@ namespace WriteExcel {
                     cell = headRow.CreateCell( firstCol );
                     CellRangeAddress range = new CellRangeAddress( startIndex + 1, startIndex + 1, firstCol, firstCol + 1 );
                     sheet.AddMergedRegion( range );
-                    ( (HSSFSheet)sheet ).SetEnclosedBorderOfRegion( range, BorderStyle.Thin, HSSFColor.Black.Index );
+                    SetEnclosedBorderOfRegion( sheet, range );
                     cell.CellStyle = CellStyle_Border;
                     cell.SetCellValue( columnNames[c] );
                 }
@@ -3239,7 +3241,7 @@ namespace WriteExcel {
                         cell = row.CreateCell( firstCol );
                         CellRangeAddress range = new CellRangeAddress( rowIndex, rowIndex, firstCol, firstCol + 1 );
                         sheet.AddMergedRegion( range );
-                        ( (HSSFSheet)sheet ).SetEnclosedBorderOfRegion( range, BorderStyle.Thin, HSSFColor.Black.Index );
+                        SetEnclosedBorderOfRegion( sheet, range );
                         cell.CellStyle = CellStyle_Border;
                         cell.SetCellValue( dt.Rows[i][columnNames[c]].ToString() );
                     }
@@ -3259,7 +3261,7 @@ namespace WriteExcel {
                 ICell titleCell = titleRow.CreateCell( 0 );
                 CellRangeAddress titleRange = new CellRangeAddress( startIndex, startIndex, 0, 10 );
                 sheet.AddMergedRegion( titleRange );
-                ( (HSSFSheet)sheet ).SetEnclosedBorderOfRegion( titleRange, BorderStyle.Thin, HSSFColor.Black.Index );
+                SetEnclosedBorderOfRegion( sheet, titleRange );
                 titleCell.CellStyle = CellStyle_Border;
                 titleCell.SetCellValue( "质量信息" );
 
@@ -3287,10 +3289,24 @@ namespace WriteExcel {
         }
 
         /// <summary>
+        /// Thin black border round a region, on an xls or an xlsx sheet.
+        /// </summary>
+        private static void SetEnclosedBorderOfRegion( ISheet sheet, CellRangeAddress region ) {
+            RegionUtil.SetBorderTop( BorderStyle.Thin, region, sheet );
+            RegionUtil.SetBorderBottom( BorderStyle.Thin, region, sheet );
+            RegionUtil.SetBorderLeft( BorderStyle.Thin, region, sheet );
+            RegionUtil.SetBorderRight( BorderStyle.Thin, region, sheet );
+            RegionUtil.SetTopBorderColor( HSSFColor.Black.Index, region, sheet );
+            RegionUtil.SetBottomBorderColor( HSSFColor.Black.Index, region, sheet );
+            RegionUtil.SetLeftBorderColor( HSSFColor.Black.Index, region, sheet );
+            RegionUtil.SetRightBorderColor( HSSFColor.Black.Index, region, sheet );
+        }
+
+        /// <summary>
         /// Creates the shared border style. GetFont returns the workbook font the style uses, so
         /// the font change affects every style on that font.
         /// </summary>
-        private static void WriteHead2005_Style_border( HSSFWorkbook wk ) {
+        private static void WriteHead2005_Style_border( IWorkbook wk ) {
             CellStyle_Border = wk.CreateCellStyle();
             IFont font = CellStyle_Border.GetFont( wk );
             font.FontName = "等线";
@@ -3304,7 +3320,7 @@ namespace WriteExcel {
         /// <summary>
         /// Creates the shared centered style used by no writer shown here.
         /// </summary>
-        private static void WriteHead2005_Style_center( HSSFWorkbook wk ) {
+        private static void WriteHead2005_Style_center( IWorkbook wk ) {
             CellStyle_center = wk.CreateCellStyle();
             CellStyle_center.Alignment = HorizontalAlignment.Center;
             CellStyle_center.VerticalAlignment = VerticalAlignment.Bottom;
