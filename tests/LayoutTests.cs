@@ -389,14 +389,22 @@ namespace Tests
         }
 
         /// <summary>
-        /// Stores, as the only file under code, an xls template shaped as the template layouts
-        /// read it. Sheet 0: A1 抬頭 with B1 to fill, the header row 2 (序号 | 名称 | 数量, or with
-        /// merged: 序号 | B:C 名称 | 数量) and 合计 below it. Sheet 1 maps 序号 1 to row 0, column 1,
-        /// with sample 内容; sheet 2 holds the body's first row in A2; sheets 3 and 4 hold sample
-        /// body and detail rows.
+        /// Stores, as the only file under code, an xls template made by Template.
         /// </summary>
         public static void StoreTemplate( string connType, string code, bool merged ) {
-            HSSFWorkbook book = new HSSFWorkbook();
+            byte[] bytes = Template( new HSSFWorkbook(), merged );
+            Store.Clear( connType, code );
+            Assert.True( connType == null ? SqlCmdExcel.FileInsert( code, "模板", "xls", code + ".xls", bytes )
+                : SqlCmdExcel.FileInsert( connType, code, "模板", "xls", code + ".xls", bytes ) );
+        }
+
+        /// <summary>
+        /// A template shaped as the template layouts read it. Sheet 0: A1 抬頭 with B1 to fill,
+        /// the header row 2 (序号 | 名称 | 数量, or with merged: 序号 | B:C 名称 | 数量) and 合计
+        /// below it. Sheet 1 maps 序号 1 to row 0, column 1, with sample 内容; sheet 2 holds the
+        /// body's first row in A2; sheets 3 and 4 hold sample body and detail rows.
+        /// </summary>
+        public static byte[] Template( IWorkbook book, bool merged ) {
             ISheet layout = book.CreateSheet( "模板" );
             Fill( layout, new[] { "抬头", "" }, merged ? new[] { "序号", "名称", "", "数量" } : new[] { "序号", "名称", "数量" }, new[] { "合计" } );
             if ( merged ) layout.AddMergedRegion( new CellRangeAddress( 1, 1, 1, 2 ) );
@@ -406,10 +414,7 @@ namespace Tests
             Fill( book.CreateSheet( "明细" ), new[] { "序号", "明细" }, new[] { "1", "明细一" }, new[] { "1", "明细二" } );
             MemoryStream bytes = new MemoryStream();
             book.Write( bytes );
-
-            Store.Clear( connType, code );
-            Assert.True( connType == null ? SqlCmdExcel.FileInsert( code, "模板", "xls", code + ".xls", bytes.ToArray() )
-                : SqlCmdExcel.FileInsert( connType, code, "模板", "xls", code + ".xls", bytes.ToArray() ) );
+            return bytes.ToArray();
         }
 
         private static void Fill( ISheet sheet, params string[][] rows ) {
