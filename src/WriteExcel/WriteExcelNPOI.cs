@@ -4416,8 +4416,7 @@ namespace WriteExcel {
 
             int rowIndex = 0;
             while ( rows.MoveNext() ) {
-                // The cast to HSSFRow makes this reader xls-only; an xlsx sheet throws here.
-                HSSFRow row = (HSSFRow)rows.Current;
+                IRow row = (IRow)rows.Current;
 
                 if ( rowIndex == 0 ) {
 
