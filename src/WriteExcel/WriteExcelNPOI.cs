@@ -2474,9 +2474,7 @@ namespace WriteExcel {
                             cell.SetCellValue( dt.Rows[i][j].ToString() );
                         }
                     }
-                    // OpenWrite does not truncate, so writing over a longer existing file leaves
-                    // its trailing bytes.
-                    using ( outFile = File.OpenWrite( Outpath ) ) {
+                    using ( outFile = File.Create( Outpath ) ) {
                         wbook.Write( outFile );
 
                         flag = true;
