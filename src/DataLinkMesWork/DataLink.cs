@@ -253,18 +253,19 @@ namespace DataLinkMesWork
             string page = "SELECT " + ( string.IsNullOrWhiteSpace( fieldshow ) ? "*" : fieldshow ) + " FROM (" + selection + ") AS page_source"
                 + ( string.IsNullOrWhiteSpace( fieldorder ) ? "" : " ORDER BY " + fieldorder )
                 + " LIMIT @pageskip, @pagesize";
-            int count = 0;
+            int count = 0, pages = 0;
             DataTable rows = null;
             bool ok = Run( connType, out _, connection =>
             {
                 count = Convert.ToInt32( Command( connection, "SELECT COUNT(*) FROM (" + selection + ") AS page_source", null ).ExecuteScalar() );
+                pages = ( count + pagesize - 1 ) / pagesize;
                 MySqlCommand command = Command( connection, page, null );
                 command.Parameters.AddWithValue( "@pageskip", ( pagecurrent - 1 ) * pagesize );
                 command.Parameters.AddWithValue( "@pagesize", pagesize );
                 rows = Fill( command ).Tables[0];
             } );
             itemcount = count;
-            pagecount = ok ? ( count + pagesize - 1 ) / pagesize : 0;
+            pagecount = pages;
             dt = rows;
             return ok;
         }
