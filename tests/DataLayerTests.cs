@@ -99,8 +99,11 @@ namespace Tests
             dt.Rows.Add( "乙", 2 );
             dt.Rows.Add( "丙", 3 );
             Assert.True( SqlCmd.Insert( dt ) );
-            Assert.True( SqlCmd.Insert( "测试记录", dt ) );
             Assert.True( SqlCmd.InsertConnType( "13", dt ) );
+            // The table named by the caller takes the rows, whatever the DataTable's own name.
+            dt.TableName = "明细";
+            Assert.True( SqlCmd.Insert( "测试记录", dt ) );
+            Assert.True( SqlCmd.Insert( "13", "测试记录", dt ) );
 
             Assert.True( SqlCmd.UpDate( "测试记录", Rows.Params( "数量", 10 ), Rows.Params( "名称", "乙" ) ) );
             Assert.True( SqlCmd.Delete( "测试记录", Rows.Params( "ID", id ) ) );
@@ -108,7 +111,7 @@ namespace Tests
             Assert.Equal( new object[] { "丙", 6m }, dt.Rows[0].ItemArray );
             Assert.Equal( new object[] { "乙", 20m }, dt.Rows[1].ItemArray );
             Assert.Equal( 2, dt.Rows.Count );
-            Assert.Equal( 2, Rows.Count( "13" ) );
+            Assert.Equal( 4, Rows.Count( "13" ) );
         }
 
         [Fact]

@@ -311,10 +311,17 @@ namespace DataLinkMesWork
         }
 
         /// <summary>
-        /// Inserts every row of dt into the table named by dt.TableName, column by column, all or
-        /// none.
+        /// Inserts every row of dt into the table named by dt.TableName.
         /// </summary>
         public static bool Insert( string connType, DataTable dt, out string errorMsg )
+        {
+            return Insert( connType, dt.TableName, dt, out errorMsg );
+        }
+
+        /// <summary>
+        /// Inserts every row of dt into tableName, column by column, all or none.
+        /// </summary>
+        public static bool Insert( string connType, string tableName, DataTable dt, out string errorMsg )
         {
             return Run( connType, out errorMsg, connection =>
             {
@@ -328,7 +335,7 @@ namespace DataLinkMesWork
                             values[i].name = dt.Columns[i].ColumnName;
                             values[i].value = row[i];
                         }
-                        MySqlCommand command = InsertCommand( connection, dt.TableName, values );
+                        MySqlCommand command = InsertCommand( connection, tableName, values );
                         command.Transaction = transaction;
                         command.ExecuteNonQuery();
                     }

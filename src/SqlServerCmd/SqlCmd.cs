@@ -269,7 +269,7 @@ namespace SqlServerCmd
         public static bool Insert(string connType,string tableName, DataTable dt)
         {
             string errorMsg;
-            return DataLink.Insert(connType,dt, out errorMsg);
+            return DataLink.Insert(connType,tableName, dt, out errorMsg);
         }
         public static bool UpDate(string connType,string tableName, ParamData[] paramSet, ParamData[] paramWhere)
         {
@@ -754,7 +754,7 @@ namespace SqlServerCmd
         public static bool Insert(string tableName, DataTable dt)
         {
             string errorMsg;
-            return DataLink.Insert(dt, out errorMsg);
+            return DataLink.Insert(null, tableName, dt, out errorMsg);
         }
         public static bool UpDate(string tableName, ParamData[] paramSet, ParamData[] paramWhere)
         {
