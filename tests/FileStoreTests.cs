@@ -3,6 +3,7 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Text.Json;
 using System.Threading;
 using Xunit;
 
@@ -120,6 +121,15 @@ namespace Tests
             Assert.Equal( "{\"Tables\":[" + SqlCmdExcel.DataTableToJson( dt ) + ",{\"Name\":\"空\",\"Rows\":[]}]}", SqlCmdExcel.DatasetToJson( ds ) );
             Assert.Equal( "{T1:[{a:'1',b:'say \"x\"'},{a:'2',b:''}],T2:[]}", SqlCmdExcel.DataSetToJson( ds ) );
             Assert.Equal( "DataSet中Tables为0", Assert.Throws<Exception>( () => SqlCmdExcel.DataSetToJson( new DataSet() ) ).Message );
+
+            // A backslash, a line break or a quote stays the same value in either text.
+            DataTable path = new DataTable( "路径" );
+            path.Columns.Add( "p" );
+            path.Rows.Add( "C:\\temp\n次'行" );
+            using ( JsonDocument json = JsonDocument.Parse( SqlCmdExcel.DataTableToJson( path ) ) ) {
+                Assert.Equal( "C:\\temp\n次'行", json.RootElement.GetProperty( "Rows" )[0].GetProperty( "p" ).GetString() );
+            }
+            Assert.Equal( "{T1:[{p:'C:\\\\temp\\n次\\'行'}]}", SqlCmdExcel.DataSetToJson( new DataSet { Tables = { path } } ) );
         }
     }
 

@@ -6,6 +6,7 @@ using System.Data;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
+using System.Text.Encodings.Web;
 
 namespace SqlServerCmd
 {
@@ -306,7 +307,7 @@ namespace SqlServerCmd
                     sb.Append("\"");
                     sb.Append(dt.Columns[j].ColumnName);
                     sb.Append("\":\"");
-                    sb.Append(dt.Rows[i][j].ToString().Replace("\"", "\\\""));
+                    sb.Append(JavaScriptEncoder.UnsafeRelaxedJsonEscaping.Encode(dt.Rows[i][j].ToString()));
                     sb.Append("\",");
                 }
                 // Removes the trailing comma after the last column. With zero columns this removes
@@ -338,7 +339,9 @@ namespace SqlServerCmd
                 json.Append(DataTableToJson(dt));
                 json.Append(",");
             }
-            json.Remove(json.Length - 1, 1);
+            // With no tables there is no trailing comma, and removing one would eat the "[".
+            if (ds.Tables.Count > 0)
+                json.Remove(json.Length - 1, 1);
             json.Append("]");
             json.Append("}");
 
@@ -354,8 +357,9 @@ namespace SqlServerCmd
         /// <returns></returns>
         public static string DataSetToJson(DataSet ds)
         {
-            // Produces unquoted keys T1, T2 and so on, with single-quoted values that are not
-            // escaped. The result is JavaScript-style text, not strict JSON.
+            // Produces unquoted keys T1, T2 and so on, with single-quoted values in which a
+            // backslash, a quote and a line break are escaped. The result is JavaScript-style
+            // text, not strict JSON.
             string jsonString = string.Empty;
             try
             {
@@ -373,7 +377,7 @@ namespace SqlServerCmd
                         jsonString += "{";
                         for (int j = 0; j < ds.Tables[n].Columns.Count; j++)
                         {
-                            jsonString += ds.Tables[n].Columns[j].ColumnName + ":'" + ds.Tables[n].Rows[i][j].ToString() + "'";
+                            jsonString += ds.Tables[n].Columns[j].ColumnName + ":'" + ds.Tables[n].Rows[i][j].ToString().Replace("\\", "\\\\").Replace("'", "\\'").Replace("\r", "\\r").Replace("\n", "\\n") + "'";
                             if (j < ds.Tables[n].Columns.Count - 1)
                             {
                                 jsonString += ",";
