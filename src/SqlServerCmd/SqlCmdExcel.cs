@@ -141,12 +141,12 @@ namespace SqlServerCmd
                         FileStream fs = null;
                         // File.Create overwrites an existing file of the same name. The length is
                         // passed only as the buffer size.
-                        fs = System.IO.File.Create(_fileName, fileByte.Length);
-                        fs.Write(fileByte, 0, fileByte.Length);
-                        // The stream must be closed before opening the file so the viewer can read
-                        // the complete content. If Write throws, the stream stays open until
-                        // finalization.
-                        fs.Close();
+                        using (fs = System.IO.File.Create(_fileName, fileByte.Length))
+                        {
+                            fs.Write(fileByte, 0, fileByte.Length);
+                        }
+                        // The stream is closed before the file opens, so the viewer reads the
+                        // complete content.
                         OpenExcel(_fileName);
                     }
                 }
@@ -274,9 +274,10 @@ namespace SqlServerCmd
                         _fileName = GetPreviewFilePath(dt.Rows[0]["下载名称"].ToString());
                         if (_fileName == null) return;
                         FileStream fs = null;
-                        fs = System.IO.File.Create(_fileName, fileByte.Length);
-                        fs.Write(fileByte, 0, fileByte.Length);
-                        fs.Close();
+                        using (fs = System.IO.File.Create(_fileName, fileByte.Length))
+                        {
+                            fs.Write(fileByte, 0, fileByte.Length);
+                        }
                         OpenExcel(_fileName);
                     }
                 }
