@@ -70,6 +70,12 @@ namespace Tests
                 Assert.Equal( new[] { "", "", "b" }, Excel.Row( sheet, 3, 3 ) );
                 Assert.Equal( new[] { "2", "乙", "c" }, Excel.Row( sheet, 4, 3 ) );
                 Assert.Contains( "A3:A4", Excel.Merged( sheet ) );
+
+                // A few thousand detail cells stay under the xls limit of 4000 cell styles.
+                DataTable details = Excel.Table( "序号,明细" );
+                for ( int i = 0; i < 4100; i++ ) details.Rows.Add( "1", "d" + i );
+                sheet = Assert.Single( Excel.Write( type, Excel.Set( Excel.Table( "序号,内容", "1,抬头值" ), Excel.Table( "序号,名称", "1,甲" ), details ), "xls" ) );
+                Assert.Equal( "d4099", Excel.Cell( sheet, 4101, 2 ) );
             }
         }
 
@@ -114,6 +120,10 @@ namespace Tests
             Assert.Equal( new[] { "序号", "材料", "规格", "机床号" }, Excel.Row( sheet, 0, 4 ) );
             Assert.Equal( new[] { "1", "钢", "长", "很长很长很长很长很长很长的机床号名称" }, Excel.Row( sheet, 1, 4 ) );
             Assert.True( sheet.GetColumnWidth( 3 ) > sheet.GetColumnWidth( 2 ) );
+
+            // A few thousand machine cells stay under the xls limit of 4000 cell styles.
+            for ( int i = 0; i < 4100; i++ ) ds.Tables[1].Rows.Add( "1", "m" + i );
+            Assert.Equal( "m4099", Excel.Cell( Excel.Write( "06", ds, "xls" )[0], 4101, 3 ) );
         }
 
         [Fact]

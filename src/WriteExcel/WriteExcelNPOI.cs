@@ -2869,7 +2869,7 @@ namespace WriteExcel {
                     for ( int i0 = 1; i0 < dt3.Columns.Count; i0++ ) {
                         itemText = drs[t][i0].ToString();
                         conIndex = i0 + dt2.Columns.Count - 1;
-                        CreateCellRight06( projectHeadRow, hs_Range, itemText, rowIndex, conIndex, j, ref sum );
+                        CreateCellRight06( projectHeadRow, hs_Range, itemText, rowIndex, conIndex, j, ref sum, styleBorder );
                     }
                     //创建下行
                     j++;
@@ -2952,11 +2952,10 @@ namespace WriteExcel {
         /// <param name="itemText"></param>
         /// <param name="conIndex">序号列位置</param>
         /// <param name="cellIndex"></param>
-        private static void CreateCellRight06( IRow row, Hashtable hs_Range, string itemText, int rowIndex, int conIndex, int rangeLastRow, ref int cellIndex ) {
+        private static void CreateCellRight06( IRow row, Hashtable hs_Range, string itemText, int rowIndex, int conIndex, int rangeLastRow, ref int cellIndex, ICellStyle styleBorder ) {
 
             CellRangeAddress cellAddresses;
             ICell cellLast;
-            ICellStyle styleBorder = GetBorderStyle_Thin( row.Sheet );
             cellAddresses = null;
             if ( hs_Range[conIndex] != null ) {
                 cellIndex = 1;
@@ -3817,7 +3816,7 @@ namespace WriteExcel {
                         conIndex = i0 + dt2.Columns.Count - 1;
                         // Child column 0 is the key and is not written; column i0 goes to i0 +
                         // parentColumns - 1.
-                        CreateCellRight( projectHeadRow, hs_Range, itemText, rowIndex, conIndex, j, ref cellIndex );
+                        CreateCellRight( projectHeadRow, hs_Range, itemText, rowIndex, conIndex, j, ref cellIndex, styleBorder );
                     }
                     j++;
                 }
@@ -4222,7 +4221,7 @@ namespace WriteExcel {
                     for ( int i0 = 1; i0 < dt3.Columns.Count; i0++ ) {
                         itemText = drs[t][i0].ToString();
                         conIndex = i0 + dt2.Columns.Count - 1;
-                        CreateCellRight( projectHeadRow, hs_Range, itemText, rowIndex, conIndex, j, ref cellIndex );
+                        CreateCellRight( projectHeadRow, hs_Range, itemText, rowIndex, conIndex, j, ref cellIndex, styleBorder );
                     }
                     j++;
                 }
@@ -4292,10 +4291,9 @@ namespace WriteExcel {
         /// <param name="itemText"></param>
         /// <param name="conIndex">序号列位置</param>
         /// <param name="cellIndex"></param>
-        private static void CreateCellRight( IRow row, Hashtable hs_Range, string itemText, int rowIndex, int conIndex, int rangeLastRow, ref int cellIndex ) {
+        private static void CreateCellRight( IRow row, Hashtable hs_Range, string itemText, int rowIndex, int conIndex, int rangeLastRow, ref int cellIndex, ICellStyle styleBorder ) {
             CellRangeAddress cellAddresses;
             ICell cellLast;
-            ICellStyle styleBorder = GetBorderStyle_Thin( row.Sheet );
             cellAddresses = null;
             if ( hs_Range[conIndex] != null ) {
                 cellIndex = 1;
