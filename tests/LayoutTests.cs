@@ -154,6 +154,9 @@ namespace Tests
             Assert.Equal( new[] { "名称", "数量" }, Excel.Row( sheet, 0, 2 ) );
             Assert.Equal( new[] { "甲", "3" }, Excel.Row( sheet, 1, 2 ) );
             Assert.Equal( 5000, sheet.GetColumnWidth( 1 ) );
+            // Without its body table the layout makes no file, and says so.
+            Assert.False( WriteExcelNPOI.WriteExcel_08( Excel.Set( Excel.Table( "a,b", "4000,5000" ) ), out byte[] bytes, out _ ) );
+            Assert.Null( bytes );
         }
 
         [Fact]
@@ -189,6 +192,9 @@ namespace Tests
             Assert.Equal( "甲", Excel.Cell( sheet, 1, 0 ) );
             Assert.Equal( 3.5, sheet.GetRow( 1 ).GetCell( 1 ).NumericCellValue );
             Assert.Equal( 4000, sheet.GetColumnWidth( 0 ) );
+            // Without its body table the layout makes no file, and says so.
+            Assert.False( WriteExcelNPOI.WriteExcel_15( Excel.Set( Excel.Table( "a,b", "4000,5000" ), Excel.Table( "名称,数量", "0,1" ) ), out byte[] bytes, out _ ) );
+            Assert.Null( bytes );
         }
 
         [Fact]
@@ -201,6 +207,12 @@ namespace Tests
             sheet = Excel.Write( "17", Excel.Set( Excel.Table( "a", "4000" ), Excel.Table( "名称", "甲" ), picture.Copy() ), "xls" )[0];
             Assert.Equal( ( "甲", 4000 ), ( Excel.Cell( sheet, 1, 0 ), sheet.GetColumnWidth( 0 ) ) );
             Assert.Single( sheet.Workbook.GetAllPictures() );
+
+            // Without a picture neither layout makes a file, and each says so.
+            DataSet none = Excel.Set( Excel.Table( "a", "4000" ), Excel.Table( "名称", "甲" ), Excel.Table( "图片" ) );
+            Assert.False( WriteExcelNPOI.WriteExcel_16( none, out byte[] bytes, out _ ) );
+            Assert.False( WriteExcelNPOI.WriteExcel_17( none, out bytes, out _ ) );
+            Assert.Null( bytes );
 
             // Over 20000 rows the same layout comes as xlsx.
             DataTable body = Excel.Table( "名称" );

@@ -650,9 +650,7 @@ namespace WriteExcel {
 
 
             } catch ( Exception ) {
-                // An exception still reports true, and bytes stays null when it happened before
-                // the write.
-                return true;
+                return false;
             }
         }
 
@@ -767,7 +765,7 @@ namespace WriteExcel {
                 OutExcelFileMemoryStream( wk, out bytes );
                 return true;
             } catch {
-                return true;
+                return false;
             }
         }
         private static bool CreateSheet16( DataTable dt, ISheet sheet ) {
@@ -912,7 +910,7 @@ namespace WriteExcel {
                 OutExcelFileMemoryStream( wk, out bytes );
                 return true;
             } catch {
-                return true;
+                return false;
             }
         }
         /// <summary>
@@ -1320,7 +1318,7 @@ namespace WriteExcel {
                 OutExcelFileMemoryStream( wk, out bytes );
                 return true;
             } catch {
-                return true;
+                return false;
             }
         }
 
