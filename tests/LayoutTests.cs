@@ -11,6 +11,7 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using WriteExcel;
 using Xunit;
 
@@ -260,6 +261,8 @@ namespace Tests
                 Excel.Table( "工位号,到达时间,离开时间,在线时间,操作者工号,是否合格", "S1,08:00,09:00,60,W1,合格" ),
                 Excel.Table( "工位号,零件数量,零件名称,物料号,物料条码,操作时间", "S2,2,螺栓,M1,B1,10:00" ),
                 Excel.Table( "工位号,测量位置,测量项目,测量值,理论值,上限值,下限值,测量单位,生产日期,操作者工号,是否合格", "S3,左,扭矩,5,5,6,4,Nm,2024-01-02,W2,合格" ) );
+            // Reports written at the same time each keep their own styles, and every section.
+            Parallel.For( 0, 8, i => Assert.Equal( "合格", Excel.Cell( Excel.Write( "2005", ds.Copy(), "xls" )[0], 12, 10 ) ) );
             foreach ( string extension in new[] { "xls", "xlsx" } ) {
                 // Over 20000 rows in all the report comes as xlsx.
                 if ( extension == "xlsx" ) for ( int i = 0; i < 20000; i++ ) header.Rows.Add( "2005" );

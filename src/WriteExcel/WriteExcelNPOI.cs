@@ -21,9 +21,11 @@ namespace WriteExcel {
         //整个excel文件对象
         public DataTable excelDataTable;
 
-        //2005报表 边框样式
+        //2005报表 边框样式 (one a thread, so reports written at the same time keep their own)
+        [ThreadStatic]
         private static ICellStyle CellStyle_Border;
         //2005报表 居中样式
+        [ThreadStatic]
         private static ICellStyle CellStyle_center;
 
         /// <summary>
