@@ -2721,9 +2721,9 @@ namespace WriteExcel {
             RemoveSheetNoUsing( wk );
             FileStream wr;
 
-            wr = new FileStream( file1, FileMode.Create );
-            wk.Write( wr );
-            wr.Close();
+            using ( wr = new FileStream( file1, FileMode.Create ) ) {
+                wk.Write( wr );
+            }
         }
 
 
@@ -4442,9 +4442,9 @@ namespace WriteExcel {
         /// FileMode.Create truncates an existing file at pathfile.
         /// </summary>
         private static void CreateExcelFile( IWorkbook wk, string pathfile ) {
-            FileStream wr = new FileStream( pathfile, FileMode.Create );
-            wk.Write( wr );
-            wr.Close();
+            using ( FileStream wr = new FileStream( pathfile, FileMode.Create ) ) {
+                wk.Write( wr );
+            }
         }
         /// <summary>
         /// 用于测试目的，将导出的文件写到本地
@@ -4456,9 +4456,9 @@ namespace WriteExcel {
             // Round-trips the bytes through NPOI before writing, so an unreadable extension throws
             // here.
             IWorkbook wk = GetHSSFWorkbook( bytes, fileExtension );
-            FileStream wr = new FileStream( pathfile, FileMode.Create );
-            wk.Write( wr );
-            wr.Close();
+            using ( FileStream wr = new FileStream( pathfile, FileMode.Create ) ) {
+                wk.Write( wr );
+            }
         }
 
         /// <summary>
