@@ -96,6 +96,18 @@ namespace Tests
             DataSet ds = Excel.Set( Excel.Table( "templatecode,firstBodyRow,ishasbottom", "T1001,2,0" ), Excel.Table( "名称", "甲" ) );
             ExcelWebCall.WriteExcel( "13", "1001", "00", ds, out bytes, out _ );
             Assert.Equal( "甲", Excel.Cell( Excel.Read( bytes )[0], 2, 0 ) );
+
+            // The downloads that take connType fill its template too.
+            string sql = "SELECT '模板单' AS tablename, '02' AS tabletype; SELECT 1 AS 序号, '十三' AS 内容; SELECT 1 AS 序号, '甲' AS 名称";
+            ExcelWebCall.ExcelFile( "13", sql, out bytes, out _, out _ );
+            Assert.Equal( "十三", Excel.Cell( Excel.Read( bytes )[0], 0, 1 ) );
+            Assert.True( SqlCmd.ExecuteSql( "13", "CREATE OR REPLACE PROCEDURE 测试_模板() BEGIN " + sql + "; END" ) );
+            JsonData json = JsonData.Parse( "{\"Name\":\"测试_模板\"}" );
+            ExcelWebCall.ExcelFilePdf( "13", json, out bytes, out _, out _ );
+            Assert.Contains( "十三", Pdf.Text( bytes ) );
+            MemoryStream pdf = new MemoryStream();
+            ExcelWebCall.ExcelFilePdf( "13", json, out _, out _ ).SaveToStream( pdf, Spire.Xls.FileFormat.PDF );
+            Assert.Contains( "十三", Pdf.Text( pdf.ToArray() ) );
             // Without connType the default store has no such template.
             ExcelWebCall.WriteExcel( "02", "00", Excel.Set( head.Copy(), Excel.Table( "序号,名称", "1,甲" ) ), out bytes, out _ );
             Assert.Null( bytes );

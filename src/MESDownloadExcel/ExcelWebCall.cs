@@ -30,8 +30,8 @@ namespace MESDownloadExcel
             {
                 DataSet ds;
                 SqlCmd.GetDataSetByJson(connType, json, out type, out tablecode, out ds, out fileName);
-                // Unlike the PDF variants, this passes connType on, so types "02", "03", "04" and
-                // "1001" get the connType-aware writers.
+                // connType is passed on, so types "02", "03", "04" and "1001" get the
+                // connType-aware writers.
                 WriteExcel(connType, type, tablecode, ds, out bytesFile, out fileExtension);
             }
             catch
@@ -61,10 +61,7 @@ namespace MESDownloadExcel
             {
                 DataSet ds;
                 SqlCmd.GetDataSetByJson(connType, json, out type, out tablecode, out ds, out fileName);
-                // connType is used only to load the data. The layout is built with the overload
-                // that takes no connType, so types "02", "03", "04" and "1001" take their
-                // connType-free writers here.
-                WriteExcel(type, tablecode, ds, out bytesFile_, out fileExtension);
+                WriteExcel(connType, type, tablecode, ds, out bytesFile_, out fileExtension);
                 WriteExcelNPOI.CreateExcelBytesToPdfBytes(bytesFile_, out bytesFile);
             }
             catch
@@ -94,7 +91,7 @@ namespace MESDownloadExcel
             {
                 DataSet ds;
                 SqlCmd.GetDataSetByJson(connType, json, out type, out tablecode, out ds, out fileName);
-                WriteExcel(type, tablecode, ds, out bytesFile_, out fileExtension);
+                WriteExcel(connType, type, tablecode, ds, out bytesFile_, out fileExtension);
                 fileExtension = "pdf";
                 // The workbook is returned unrendered, so the caller decides how to save or print
                 // it. On any failure the method returns null and still reports "pdf".
@@ -131,7 +128,7 @@ namespace MESDownloadExcel
             // comes before ds.
             SqlCmd.GetDataSetBySqlCmd(connType, sqlCmd, out type, out tablecode, out fileName, out ds);
 
-            WriteExcel(type, tablecode, ds, out bytesFile, out fileExtension);
+            WriteExcel(connType, type, tablecode, ds, out bytesFile, out fileExtension);
         }
 
         /// <summary>
