@@ -170,10 +170,12 @@ namespace Tests
             Assert.False( SqlCmd.ExecuteSql( "SELEC 1" ) );
             Assert.False( SqlCmd.ExecuteOutNum( "UPDATE 没有的表 SET a = 1", out int count ) );
             Assert.False( SqlCmd.Insert( "没有的表", Rows.Params( "a", 1 ) ) );
-            // A query that fails still reports true, with no data.
-            Assert.True( SqlCmd.GetDataSetBySqlCmd( "SELEC 1", out string tabletype, out _, out _, out ds ) );
+            // A report whose query or procedure fails reports false, with no data.
+            Assert.False( SqlCmd.GetDataSetBySqlCmd( "SELEC 1", out string tabletype, out _, out _, out ds ) );
             Assert.Null( ds );
             Assert.Equal( "00", tabletype );
+            Assert.False( SqlCmd.GetDataSetByJson( JsonData.Parse( "{\"Name\":\"没有的过程\"}" ), out _, out _, out ds, out _ ) );
+            Assert.Null( ds );
         }
     }
 

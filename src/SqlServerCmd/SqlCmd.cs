@@ -13,8 +13,8 @@ namespace SqlServerCmd
     public class SqlCmd
     {
         /// <summary>
-        /// Returns true even when the query fails. In that case ds stays null and the defaults stay
-        /// "Table" and "00", so callers must test ds and not just the return value.
+        /// Returns false when the query fails. In that case ds stays null and the defaults stay
+        /// "Table" and "00".
         /// </summary>
         public static bool GetDataSetBySqlCmd(string connType, string sqlCmd, out string tabletype, out string tablecode, out string tableName, out DataSet ds)
         {
@@ -34,7 +34,7 @@ namespace SqlServerCmd
 
                 }
                 
-                return true;
+                return flag;
             }
             catch
             {
@@ -309,7 +309,7 @@ namespace SqlServerCmd
 
                 }
                 
-                return true;
+                return flag;
             }
             catch
             {
@@ -427,7 +427,7 @@ namespace SqlServerCmd
                 {
                     GetDataSetData(dsTemp, out ds, out tabletype, out tablecode, out tableName);
                 }
-                return true;
+                return flag;
             }
             catch
             {
@@ -456,7 +456,7 @@ namespace SqlServerCmd
 
                 }
 
-                return true;
+                return flag;
             }
             catch
             {
