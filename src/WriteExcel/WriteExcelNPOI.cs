@@ -609,8 +609,8 @@ namespace WriteExcel {
                     // width leaves that column at its default.
                     for ( int i = 0; i < row0.LastCellNum; i++ ) {
                         try {
-                            int sheetWith = Convert.ToInt32( dt1.Rows[0][i] );
-                            sheet.SetColumnWidth( i, sheetWith );
+                            int columnWidth = Convert.ToInt32( dt1.Rows[0][i] );
+                            sheet.SetColumnWidth( i, columnWidth );
                         } catch {
                         }
                     }
@@ -637,8 +637,8 @@ namespace WriteExcel {
 
                     for ( int i = 0; i < row0.LastCellNum; i++ ) {
                         try {
-                            int sheetWith = Convert.ToInt32( dt1.Rows[0][i] );
-                            sheet.SetColumnWidth( i, sheetWith );
+                            int columnWidth = Convert.ToInt32( dt1.Rows[0][i] );
+                            sheet.SetColumnWidth( i, columnWidth );
                         } catch {
                         }
                     }
@@ -754,8 +754,8 @@ namespace WriteExcel {
 
                 for ( int i = 0; i < row0.LastCellNum; i++ ) {
                     try {
-                        int sheetWith = Convert.ToInt32( dt1.Rows[0][i] );
-                        sheet.SetColumnWidth( i, sheetWith );
+                        int columnWidth = Convert.ToInt32( dt1.Rows[0][i] );
+                        sheet.SetColumnWidth( i, columnWidth );
                     } catch {
                     }
                 }
@@ -900,8 +900,8 @@ namespace WriteExcel {
                 }
                 for ( int i = 0; i < row00.LastCellNum; i++ ) {
                     try {
-                        int sheetWith = Convert.ToInt32( dt1.Rows[0][i] );
-                        sheet.SetColumnWidth( i, sheetWith );
+                        int columnWidth = Convert.ToInt32( dt1.Rows[0][i] );
+                        sheet.SetColumnWidth( i, columnWidth );
                     } catch {
                     }
                 }
@@ -1023,8 +1023,8 @@ namespace WriteExcel {
                 }
                 for ( int i = 0; i < row.LastCellNum; i++ ) {
                     try {
-                        int sheetWith = Convert.ToInt32( dt2.Rows[0][i] );
-                        sheet.SetColumnWidth( i, sheetWith );
+                        int columnWidth = Convert.ToInt32( dt2.Rows[0][i] );
+                        sheet.SetColumnWidth( i, columnWidth );
                     } catch {
                     }
                 }
@@ -1162,22 +1162,22 @@ namespace WriteExcel {
 
                                     // A header range found for this column is reapplied offset by
                                     // k plus 1 and stretched by dtcolnum rows.
-                                    int firsRow1 = cellAddresses1.FirstRow + k + 1;
+                                    int firstRow1 = cellAddresses1.FirstRow + k + 1;
                                     int lastRow1 = cellAddresses1.LastRow + k + 1 + dtcolnum;
-                                    int firsCol1 = cellAddresses1.FirstColumn;
+                                    int firstCol1 = cellAddresses1.FirstColumn;
                                     int lastCol1 = cellAddresses1.LastColumn;
 
-                                    projectHeadRow.Sheet.AddMergedRegion( new CellRangeAddress( firsRow1, lastRow1, firsCol1, lastCol1 ) );//合并单元格
+                                    projectHeadRow.Sheet.AddMergedRegion( new CellRangeAddress( firstRow1, lastRow1, firstCol1, lastCol1 ) );//合并单元格
                                 } else {
 
-                                    int firsRow1 = k;
+                                    int firstRow1 = k;
                                     int lastRow1 = k + dtcolnum - 1;
-                                    int firsCol1 = conIndex;
+                                    int firstCol1 = conIndex;
                                     int lastCol1 = conIndex;
                                     // Swallows the exception AddMergedRegion may throw for an
                                     // overlapping region, so one bad merge does not stop the row.
                                     try {
-                                        projectHeadRow.Sheet.AddMergedRegion( new CellRangeAddress( firsRow1, lastRow1, firsCol1, lastCol1 ) );//合并单元格
+                                        projectHeadRow.Sheet.AddMergedRegion( new CellRangeAddress( firstRow1, lastRow1, firstCol1, lastCol1 ) );//合并单元格
                                     } catch {
 
                                     }
@@ -1308,8 +1308,8 @@ namespace WriteExcel {
                 }
                 for ( int i = 0; i < row0.LastCellNum; i++ ) {
                     try {
-                        int sheetWith = Convert.ToInt32( dt1.Rows[0][i] );
-                        sheet.SetColumnWidth( i, sheetWith );
+                        int columnWidth = Convert.ToInt32( dt1.Rows[0][i] );
+                        sheet.SetColumnWidth( i, columnWidth );
                     } catch {
                     }
                 }
@@ -1437,8 +1437,8 @@ namespace WriteExcel {
             //设置列宽
             for ( int i = 0; i < row.LastCellNum; i++ ) {
                 try {
-                    int sheetWith = Convert.ToInt32( dt1.Rows[0][i] );
-                    sheet.SetColumnWidth( i, sheetWith );
+                    int columnWidth = Convert.ToInt32( dt1.Rows[0][i] );
+                    sheet.SetColumnWidth( i, columnWidth );
                 } catch {
                 }
             }
@@ -1563,21 +1563,21 @@ namespace WriteExcel {
                                 if ( cellAddresses1 != null ) {
 
                                     //dt2高度合并
-                                    int firsRow1 = cellAddresses1.FirstRow + k + 1;
+                                    int firstRow1 = cellAddresses1.FirstRow + k + 1;
                                     int lastRow1 = cellAddresses1.LastRow + k + 1 + dtcolnum;
-                                    int firsCol1 = cellAddresses1.FirstColumn;
+                                    int firstCol1 = cellAddresses1.FirstColumn;
                                     int lastCol1 = cellAddresses1.LastColumn;
 
-                                    projectHeadRow.Sheet.AddMergedRegion( new CellRangeAddress( firsRow1, lastRow1, firsCol1, lastCol1 ) );//合并单元格
+                                    projectHeadRow.Sheet.AddMergedRegion( new CellRangeAddress( firstRow1, lastRow1, firstCol1, lastCol1 ) );//合并单元格
 
                                 } else {
 
-                                    int firsRow1 = k;
+                                    int firstRow1 = k;
                                     int lastRow1 = k + dtcolnum - 1;
-                                    int firsCol1 = conIndex;
+                                    int firstCol1 = conIndex;
                                     int lastCol1 = conIndex;
                                     try {
-                                        projectHeadRow.Sheet.AddMergedRegion( new CellRangeAddress( firsRow1, lastRow1, firsCol1, lastCol1 ) );//合并单元格
+                                        projectHeadRow.Sheet.AddMergedRegion( new CellRangeAddress( firstRow1, lastRow1, firstCol1, lastCol1 ) );//合并单元格
                                     } catch {
 
                                     }
@@ -2885,19 +2885,19 @@ namespace WriteExcel {
 
                         CellRangeAddress cellAddresses1 = (CellRangeAddress)hs_Range[conIndex];
                         if ( cellAddresses1 != null ) {
-                            int firsRow1 = cellAddresses1.FirstRow + k + 1;
+                            int firstRow1 = cellAddresses1.FirstRow + k + 1;
                             int lastRow1 = cellAddresses1.LastRow + k + 1 + dtcolnum;
-                            int firsCol1 = cellAddresses1.FirstColumn;
+                            int firstCol1 = cellAddresses1.FirstColumn;
                             int lastCol1 = cellAddresses1.LastColumn;
 
-                            projectHeadRow.Sheet.AddMergedRegion( new CellRangeAddress( firsRow1, lastRow1, firsCol1, lastCol1 ) );//合并单元格
+                            projectHeadRow.Sheet.AddMergedRegion( new CellRangeAddress( firstRow1, lastRow1, firstCol1, lastCol1 ) );//合并单元格
                         } else {
-                            int firsRow1 = k;
+                            int firstRow1 = k;
                             int lastRow1 = k + dtcolnum - 1;
-                            int firsCol1 = conIndex;
+                            int firstCol1 = conIndex;
                             int lastCol1 = conIndex;
                             try {
-                                projectHeadRow.Sheet.AddMergedRegion( new CellRangeAddress( firsRow1, lastRow1, firsCol1, lastCol1 ) );//合并单元格
+                                projectHeadRow.Sheet.AddMergedRegion( new CellRangeAddress( firstRow1, lastRow1, firstCol1, lastCol1 ) );//合并单元格
                             } catch {
 
                             }
@@ -3693,7 +3693,7 @@ namespace WriteExcel {
         /// </summary>
         public static void WriteExcel_03( byte[] bytes, string fileExtension, DataTable dt1, DataTable dt2, DataTable dt3, out byte[] bytesOut ) {
             IWorkbook wk = GetHSSFWorkbook( bytes, fileExtension );
-            int firstBodyRow = GetGetBottomIndex( wk );
+            int firstBodyRow = GetBottomIndex( wk );
             WriteExcel_03( wk, dt1, dt2, dt3, firstBodyRow );
             OutExcelFileMemoryStream( wk, out bytesOut );
         }
@@ -3719,7 +3719,7 @@ namespace WriteExcel {
         }
 
         public static void WriteExcel_03( ref IWorkbook wk, string fileExtension, DataTable dt1, DataTable dt2, DataTable dt3, out byte[] bytesOut ) {
-            int firstBodyRow = GetGetBottomIndex( wk );
+            int firstBodyRow = GetBottomIndex( wk );
             WriteExcel_03( wk, dt1, dt2, dt3, firstBodyRow );
             OutExcelFileMemoryStream( wk, out bytesOut );
         }
@@ -3829,18 +3829,18 @@ namespace WriteExcel {
                         conIndex = i0;
                         CellRangeAddress cellAddresses1 = (CellRangeAddress)hs_Range[conIndex];
                         if ( cellAddresses1 != null ) {
-                            int firsRow1 = cellAddresses1.FirstRow + k + 1;
+                            int firstRow1 = cellAddresses1.FirstRow + k + 1;
                             int lastRow1 = cellAddresses1.LastRow + k + 1 + dtcolnum;
-                            int firsCol1 = cellAddresses1.FirstColumn;
+                            int firstCol1 = cellAddresses1.FirstColumn;
                             int lastCol1 = cellAddresses1.LastColumn;
-                            projectHeadRow.Sheet.AddMergedRegion( new CellRangeAddress( firsRow1, lastRow1, firsCol1, lastCol1 ) );//合并单元格
+                            projectHeadRow.Sheet.AddMergedRegion( new CellRangeAddress( firstRow1, lastRow1, firstCol1, lastCol1 ) );//合并单元格
                         } else {
-                            int firsRow1 = k;
+                            int firstRow1 = k;
                             int lastRow1 = k + dtcolnum - 1;
-                            int firsCol1 = conIndex;
+                            int firstCol1 = conIndex;
                             int lastCol1 = conIndex;
                             try {
-                                projectHeadRow.Sheet.AddMergedRegion( new CellRangeAddress( firsRow1, lastRow1, firsCol1, lastCol1 ) );//合并单元格
+                                projectHeadRow.Sheet.AddMergedRegion( new CellRangeAddress( firstRow1, lastRow1, firstCol1, lastCol1 ) );//合并单元格
                             } catch {
                             }
                         }
@@ -3925,7 +3925,7 @@ namespace WriteExcel {
         public static void WriteExcel_02( byte[] bytes, string fileExtension, DataTable dt1, DataTable dt2, out byte[] bytesOut ) {
             // The body start row comes from the template's third sheet, cell A2.
             IWorkbook wk = GetHSSFWorkbook( bytes, fileExtension );
-            int firstBodyRow = GetGetBottomIndex( wk );
+            int firstBodyRow = GetBottomIndex( wk );
             WriteExcel02( ref wk, dt1, dt2, firstBodyRow );
             OutExcelFileMemoryStream( wk, out bytesOut );
         }
@@ -4170,7 +4170,7 @@ namespace WriteExcel {
         public static void WriteExcel_04( byte[] bytes, string fileExtension, DataTable dt1, DataTable dt2, DataTable dt3, out byte[] bytesOut ) {
             IWorkbook wk = GetHSSFWorkbook( bytes, fileExtension );
 
-            int firstBodyRow = GetGetBottomIndex( wk );
+            int firstBodyRow = GetBottomIndex( wk );
 
             ISheet ss = wk.GetSheetAt( 0 );
             WriteHead( wk, dt1 );
@@ -4234,18 +4234,18 @@ namespace WriteExcel {
                         conIndex = i0;
                         CellRangeAddress cellAddresses1 = (CellRangeAddress)hs_Range[conIndex];
                         if ( cellAddresses1 != null ) {
-                            int firsRow1 = cellAddresses1.FirstRow + k + 1;
+                            int firstRow1 = cellAddresses1.FirstRow + k + 1;
                             int lastRow1 = cellAddresses1.LastRow + k + 1 + dtcolnum;
-                            int firsCol1 = cellAddresses1.FirstColumn;
+                            int firstCol1 = cellAddresses1.FirstColumn;
                             int lastCol1 = cellAddresses1.LastColumn;
-                            projectHeadRow.Sheet.AddMergedRegion( new CellRangeAddress( firsRow1, lastRow1, firsCol1, lastCol1 ) );//合并单元格
+                            projectHeadRow.Sheet.AddMergedRegion( new CellRangeAddress( firstRow1, lastRow1, firstCol1, lastCol1 ) );//合并单元格
                         } else {
-                            int firsRow1 = k;
+                            int firstRow1 = k;
                             int lastRow1 = k + dtcolnum - 1;
-                            int firsCol1 = conIndex;
+                            int firstCol1 = conIndex;
                             int lastCol1 = conIndex;
                             try {
-                                projectHeadRow.Sheet.AddMergedRegion( new CellRangeAddress( firsRow1, lastRow1, firsCol1, lastCol1 ) );//合并单元格
+                                projectHeadRow.Sheet.AddMergedRegion( new CellRangeAddress( firstRow1, lastRow1, firstCol1, lastCol1 ) );//合并单元格
                             } catch {
                             }
                         }
@@ -4675,8 +4675,8 @@ namespace WriteExcel {
             IRow row = sheet.GetRow( 0 );
             for ( int colIndex = 0; colIndex < row.LastCellNum; colIndex++ ) {
                 try {
-                    int sheetWith = Convert.ToInt32( dt.Rows[0][colIndex] );
-                    sheet.SetColumnWidth( colIndex, sheetWith );
+                    int columnWidth = Convert.ToInt32( dt.Rows[0][colIndex] );
+                    sheet.SetColumnWidth( colIndex, columnWidth );
                 } catch {
                 }
             }
@@ -4764,7 +4764,7 @@ namespace WriteExcel {
         /// </summary>
         public static void WriteExcel02( string file0, DataTable dt1, DataTable dt2, string file1 ) {
             IWorkbook wk = GetHSSFWorkbook( file0 );
-            int firstBodyRow = GetGetBottomIndex( wk );
+            int firstBodyRow = GetBottomIndex( wk );
             WriteExcel02( ref wk, dt1, dt2, firstBodyRow );
             CreateExcelFile( wk, file1 );
 
@@ -4782,7 +4782,7 @@ namespace WriteExcel {
         /// <param name="file1"></param>
         public static void WriteExcel02( byte[] bytes, string fileExtension, DataTable dt1, DataTable dt2, string file1 ) {
             IWorkbook wk = GetHSSFWorkbook( bytes, fileExtension );
-            int firstBodyRow = GetGetBottomIndex( wk );
+            int firstBodyRow = GetBottomIndex( wk );
             WriteExcel02( ref wk, dt1, dt2, firstBodyRow );
             CreateExcelFile( wk, file1 );
         }
@@ -4793,7 +4793,7 @@ namespace WriteExcel {
         public static void WriteExcel02( string file0, DataTable dt1, DataTable dt2, out byte[] bytes ) {
             bytes = null;
             IWorkbook wk = GetHSSFWorkbook( file0 );
-            int firstBodyRow = GetGetBottomIndex( wk );
+            int firstBodyRow = GetBottomIndex( wk );
             WriteExcel02( ref wk, dt1, dt2, firstBodyRow );
             OutExcelFileMemoryStream( wk, out bytes );
 
@@ -4805,7 +4805,7 @@ namespace WriteExcel {
         /// </summary>
         public static void WriteExcel02( byte[] bytes, string fileExtension, DataTable dt1, DataTable dt2, out byte[] bytesOut ) {
             IWorkbook wk = GetHSSFWorkbook( bytes, fileExtension );
-            int firstBodyRow = GetGetBottomIndex( wk );
+            int firstBodyRow = GetBottomIndex( wk );
             WriteExcel02( ref wk, dt1, dt2, firstBodyRow );
             OutExcelFileMemoryStream( wk, out bytesOut );
 
@@ -4832,7 +4832,7 @@ namespace WriteExcel {
         /// <summary>
         /// 本地测试数据
         /// </summary>
-        private static void GetExecl2() {
+        private static void GetExcel2() {
             DataTable dtmodel = new DataTable();
             dtmodel.Columns.Add( "序号" );
             dtmodel.Columns.Add( "行" );
@@ -5050,14 +5050,13 @@ namespace WriteExcel {
         #region WriteBody 
 
         /// <summary>
-        /// 模板第三个sheet的B2单元格(第2行第1列)记录表体起始行
+        /// 模板第三个sheet的A2单元格(第2行第1列)记录表体起始行
         /// </summary>
-        private static int GetGetBottomIndex( IWorkbook wk ) {
+        private static int GetBottomIndex( IWorkbook wk ) {
             // The template's third sheet holds the body start row in cell A2; a missing sheet, row
             // or cell throws.
-            int bottomIdx;
             string temp = wk.GetSheetAt( 2 ).GetRow( 1 ).GetCell( 0 ).ToString();
-            return bottomIdx = Convert.ToInt32( temp );
+            return Convert.ToInt32( temp );
         }
         /// <summary>
         /// 记录表头最后一行的列合并范围
