@@ -54,15 +54,15 @@ namespace MESDownloadExcel
             // A failure here leaves fileName null, while the spreadsheet variant above leaves it
             // empty. Callers should handle both.
             fileName = null;
-            byte[] bytesFile_;
+            byte[] excelBytes;
             string type = "00";
             string tablecode = "00";
             try
             {
                 DataSet ds;
                 SqlCmd.GetDataSetByJson(connType, json, out type, out tablecode, out ds, out fileName);
-                WriteExcel(connType, type, tablecode, ds, out bytesFile_, out fileExtension);
-                WriteExcelNPOI.CreateExcelBytesToPdfBytes(bytesFile_, out bytesFile);
+                WriteExcel(connType, type, tablecode, ds, out excelBytes, out fileExtension);
+                WriteExcelNPOI.CreateExcelBytesToPdfBytes(excelBytes, out bytesFile);
             }
             catch
             {
@@ -84,18 +84,18 @@ namespace MESDownloadExcel
         public static Spire.Xls.Workbook ExcelFilePdf(string connType, DataLinkMesWork.JsonData json,out string fileName, out string fileExtension)
         {
             fileName = null;
-            byte[] bytesFile_;
+            byte[] excelBytes;
             string type = "00";
             string tablecode = "00";
             try
             {
                 DataSet ds;
                 SqlCmd.GetDataSetByJson(connType, json, out type, out tablecode, out ds, out fileName);
-                WriteExcel(connType, type, tablecode, ds, out bytesFile_, out fileExtension);
+                WriteExcel(connType, type, tablecode, ds, out excelBytes, out fileExtension);
                 fileExtension = "pdf";
                 // The workbook is returned unrendered, so the caller decides how to save or print
                 // it. On any failure the method returns null and still reports "pdf".
-                return WriteExcelNPOI.GetWorkbook(bytesFile_);
+                return WriteExcelNPOI.GetWorkbook(excelBytes);
             }
             catch
             {
@@ -145,11 +145,11 @@ namespace MESDownloadExcel
             fileName = "";
             try
             {
-                byte[] _bytesFile_;
+                byte[] excelBytes;
                 // The file name and layout come from the query through ExcelFile. The catch here
                 // also absorbs the exceptions that ExcelFile lets through.
-                ExcelFile(connType, sqlCmd, out _bytesFile_, out fileName, out fileExtension);
-                WriteExcelNPOI.CreateExcelBytesToPdfBytes(_bytesFile_, out bytesFile);
+                ExcelFile(connType, sqlCmd, out excelBytes, out fileName, out fileExtension);
+                WriteExcelNPOI.CreateExcelBytesToPdfBytes(excelBytes, out bytesFile);
             }
             catch
             {
@@ -333,15 +333,15 @@ namespace MESDownloadExcel
         {
             bytesFile = null;
             fileName = null;
-            byte[] bytesFile_;
+            byte[] excelBytes;
             string type = "00";
             string tablecode = "00";
             try
             {
                 DataSet ds;
                 SqlCmd.GetDataSetByJson(json, out type, out tablecode, out ds, out fileName);
-                WriteExcel(type, tablecode, ds, out bytesFile_, out fileExtension);
-                WriteExcelNPOI.CreateExcelBytesToPdfBytes(bytesFile_, out bytesFile);
+                WriteExcel(type, tablecode, ds, out excelBytes, out fileExtension);
+                WriteExcelNPOI.CreateExcelBytesToPdfBytes(excelBytes, out bytesFile);
             }
             catch
             {
@@ -361,17 +361,17 @@ namespace MESDownloadExcel
         public static Spire.Xls.Workbook ExcelFilePdf(DataLinkMesWork.JsonData json, out string fileName, out string fileExtension)
         {
             fileName = null;
-            byte[] bytesFile_;
+            byte[] excelBytes;
             string type = "00";
             string tablecode = "00";
             try
             {
                 DataSet ds;
                 SqlCmd.GetDataSetByJson(json, out type, out tablecode, out ds, out fileName);
-                WriteExcel(type, tablecode, ds, out bytesFile_, out fileExtension);
+                WriteExcel(type, tablecode, ds, out excelBytes, out fileExtension);
                 // This is set before GetWorkbook, so it is already "pdf" if that call throws.
                 fileExtension = "pdf";
-                return WriteExcelNPOI.GetWorkbook(bytesFile_);
+                return WriteExcelNPOI.GetWorkbook(excelBytes);
             }
             catch
             {
@@ -416,11 +416,11 @@ namespace MESDownloadExcel
             fileName = "";
             try
             {
-                byte[] _bytesFile_;
+                byte[] excelBytes;
                 // Reusing ExcelFile keeps the file name from the query, and this catch turns its
                 // exceptions into null bytes.
-                ExcelFile(sqlCmd, out _bytesFile_, out fileName, out fileExtension);
-                WriteExcelNPOI.CreateExcelBytesToPdfBytes(_bytesFile_, out bytesFile);
+                ExcelFile(sqlCmd, out excelBytes, out fileName, out fileExtension);
+                WriteExcelNPOI.CreateExcelBytesToPdfBytes(excelBytes, out bytesFile);
             }
             catch
             {

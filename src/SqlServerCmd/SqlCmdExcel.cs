@@ -124,7 +124,7 @@ namespace SqlServerCmd
         public static void getPreViewExcelFile(string connType, int id)
         {
             byte[] fileByte=null;
-            string _fileName;
+            string fileName;
             DataTable dt;
             SqlCmdExcel.FileSelect(connType, out dt, id);
             try
@@ -136,18 +136,17 @@ namespace SqlServerCmd
                         fileByte = (byte[])dt.Rows[0]["文件内容"];
                         // A download name that resolves outside the working directory gives null,
                         // and the preview stops before any file is written.
-                        _fileName = GetPreviewFilePath(dt.Rows[0]["下载名称"].ToString());
-                        if (_fileName == null) return;
-                        FileStream fs = null;
+                        fileName = GetPreviewFilePath(dt.Rows[0]["下载名称"].ToString());
+                        if (fileName == null) return;
                         // File.Create overwrites an existing file of the same name. The length is
                         // passed only as the buffer size.
-                        using (fs = System.IO.File.Create(_fileName, fileByte.Length))
+                        using (FileStream fs = System.IO.File.Create(fileName, fileByte.Length))
                         {
                             fs.Write(fileByte, 0, fileByte.Length);
                         }
                         // The stream is closed before the file opens, so the viewer reads the
                         // complete content.
-                        OpenExcel(_fileName);
+                        OpenExcel(fileName);
                     }
                 }
 
@@ -261,7 +260,7 @@ namespace SqlServerCmd
         public static void getPreViewExcelFile(int id)
         {
             byte[] fileByte = null;
-            string _fileName;
+            string fileName;
             DataTable dt;
             SqlCmdExcel.FileSelect(out dt, id);
             try
@@ -271,14 +270,13 @@ namespace SqlServerCmd
                     if (dt.Rows.Count > 0)
                     {
                         fileByte = (byte[])dt.Rows[0]["文件内容"];
-                        _fileName = GetPreviewFilePath(dt.Rows[0]["下载名称"].ToString());
-                        if (_fileName == null) return;
-                        FileStream fs = null;
-                        using (fs = System.IO.File.Create(_fileName, fileByte.Length))
+                        fileName = GetPreviewFilePath(dt.Rows[0]["下载名称"].ToString());
+                        if (fileName == null) return;
+                        using (FileStream fs = System.IO.File.Create(fileName, fileByte.Length))
                         {
                             fs.Write(fileByte, 0, fileByte.Length);
                         }
-                        OpenExcel(_fileName);
+                        OpenExcel(fileName);
                     }
                 }
                    

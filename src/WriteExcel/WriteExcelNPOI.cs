@@ -355,11 +355,11 @@ namespace WriteExcel {
                     // Uses <= LastCellNum, one past the last cell; GetCell returns null there and
                     // the null check skips it.
                     for ( int j = 0; j <= row1.LastCellNum; j++ ) {
-                        ICell Cell = row1.GetCell( j );
-                        if ( Cell == null ) {
+                        ICell cell1 = row1.GetCell( j );
+                        if ( cell1 == null ) {
                             continue;
                         }
-                        Cell.CellStyle = styleBorder;
+                        cell1.CellStyle = styleBorder;
                     }
                 }
 
@@ -484,11 +484,11 @@ namespace WriteExcel {
                         continue;
                     }
                     for ( int j = 0; j <= row1.LastCellNum; j++ ) {
-                        ICell Cell = row1.GetCell( j );
-                        if ( Cell == null ) {
+                        ICell cell1 = row1.GetCell( j );
+                        if ( cell1 == null ) {
                             continue;
                         }
-                        Cell.CellStyle = styleBorder;
+                        cell1.CellStyle = styleBorder;
                     }
                 }
 
@@ -688,11 +688,11 @@ namespace WriteExcel {
                     }
 
                     for ( int j = 0; j <= row1.LastCellNum; j++ ) {
-                        ICell Cell = row1.GetCell( j );
-                        if ( Cell == null ) {
+                        ICell cell1 = row1.GetCell( j );
+                        if ( cell1 == null ) {
                             continue;
                         }
-                        Cell.CellStyle = styleBorder;
+                        cell1.CellStyle = styleBorder;
                     }
 
                 }
@@ -798,11 +798,11 @@ namespace WriteExcel {
                     }
 
                     for ( int j = 0; j <= row1.LastCellNum; j++ ) {
-                        ICell Cell = row1.GetCell( j );
-                        if ( Cell == null ) {
+                        ICell cell1 = row1.GetCell( j );
+                        if ( cell1 == null ) {
                             continue;
                         }
-                        Cell.CellStyle = styleBorder;
+                        cell1.CellStyle = styleBorder;
                     }
 
                 }
@@ -957,11 +957,11 @@ namespace WriteExcel {
                     }
 
                     for ( int j = 0; j <= row1.LastCellNum; j++ ) {
-                        ICell Cell = row1.GetCell( j );
-                        if ( Cell == null ) {
+                        ICell cell1 = row1.GetCell( j );
+                        if ( cell1 == null ) {
                             continue;
                         }
-                        Cell.CellStyle = styleBorder;
+                        cell1.CellStyle = styleBorder;
                     }
 
                 }
@@ -1218,11 +1218,11 @@ namespace WriteExcel {
                 }
 
                 for ( int i1 = 0; i1 <= row1.LastCellNum; i1++ ) {
-                    ICell Cell = row1.GetCell( i1 );
-                    if ( Cell == null ) {
+                    ICell cell1 = row1.GetCell( i1 );
+                    if ( cell1 == null ) {
                         continue;
                     }
-                    Cell.CellStyle = styleBorder;
+                    cell1.CellStyle = styleBorder;
                 }
 
             }
@@ -1355,11 +1355,11 @@ namespace WriteExcel {
                     }
 
                     for ( int j = 0; j <= row1.LastCellNum; j++ ) {
-                        ICell Cell = row1.GetCell( j );
-                        if ( Cell == null ) {
+                        ICell cell1 = row1.GetCell( j );
+                        if ( cell1 == null ) {
                             continue;
                         }
-                        Cell.CellStyle = styleBorder;
+                        cell1.CellStyle = styleBorder;
                     }
 
                 }
@@ -1615,11 +1615,11 @@ namespace WriteExcel {
                 }
 
                 for ( int i1 = 0; i1 <= row1.LastCellNum; i1++ ) {
-                    ICell Cell = row1.GetCell( i1 );
-                    if ( Cell == null ) {
+                    ICell cell1 = row1.GetCell( i1 );
+                    if ( cell1 == null ) {
                         continue;
                     }
-                    Cell.CellStyle = styleBorder;
+                    cell1.CellStyle = styleBorder;
                 }
 
             }
@@ -2933,11 +2933,11 @@ namespace WriteExcel {
                 }
 
                 for ( int i1 = 0; i1 <= row1.LastCellNum; i1++ ) {
-                    ICell Cell = row1.GetCell( i1 );
-                    if ( Cell == null ) {
+                    ICell cell1 = row1.GetCell( i1 );
+                    if ( cell1 == null ) {
                         continue;
                     }
-                    Cell.CellStyle = styleBorder;
+                    cell1.CellStyle = styleBorder;
                 }
 
             }
@@ -4341,9 +4341,9 @@ namespace WriteExcel {
             MemoryStream ms = new MemoryStream( bytesExcel );
             excel.LoadFromStream( ms );
 
-            MemoryStream stream_NEW = new MemoryStream();
-            excel.SaveToStream( stream_NEW, Spire.Xls.FileFormat.PDF );
-            bytesPdf = stream_NEW.ToArray();
+            MemoryStream stream = new MemoryStream();
+            excel.SaveToStream( stream, Spire.Xls.FileFormat.PDF );
+            bytesPdf = stream.ToArray();
         }
 
         /// <summary>
@@ -4481,9 +4481,9 @@ namespace WriteExcel {
         private static void OutExcelFileMemoryStream( IWorkbook wk, out byte[] bytes ) {
             // Writes HSSF or XSSF, whichever type wk is, and copies the stream's content to a new
             // array.
-            MemoryStream stream_NEW = new MemoryStream();
-            wk.Write( stream_NEW );
-            bytes = stream_NEW.ToArray();
+            MemoryStream stream = new MemoryStream();
+            wk.Write( stream );
+            bytes = stream.ToArray();
         }
 
         /// <summary>
@@ -4492,9 +4492,9 @@ namespace WriteExcel {
         /// <param name="wk"></param>
         /// <param name="bytes"></param>
         private static void OutExcelFileMemoryStream( ref IWorkbook wk, out byte[] bytes ) {
-            MemoryStream stream_NEW = new MemoryStream();
-            wk.Write( stream_NEW );
-            bytes = stream_NEW.ToArray();
+            MemoryStream stream = new MemoryStream();
+            wk.Write( stream );
+            bytes = stream.ToArray();
         }
 
         #endregion
@@ -4712,12 +4712,12 @@ namespace WriteExcel {
         /// <summary>
         /// 单元格地址(如B3)转行列号
         /// </summary>
-        public static void GetExcelRowColumn( string FlightNO, out int row, out int column ) {
+        public static void GetExcelRowColumn( string cellAddress, out int row, out int column ) {
             //分离字母和数字
-            var digits = System.Text.RegularExpressions.Regex.Replace( FlightNO, "[a-z]", "", System.Text.RegularExpressions.RegexOptions.IgnoreCase );//分离出数字
+            var digits = System.Text.RegularExpressions.Regex.Replace( cellAddress, "[a-z]", "", System.Text.RegularExpressions.RegexOptions.IgnoreCase );//分离出数字
             // Example: "B3" gives letters "B" and digits "3", so column 1 and row 2. Letters after
             // digits, as in "3B", give the same result.
-            var letters = System.Text.RegularExpressions.Regex.Replace( FlightNO, "[0-9]", "", System.Text.RegularExpressions.RegexOptions.IgnoreCase );//分离出字母
+            var letters = System.Text.RegularExpressions.Regex.Replace( cellAddress, "[0-9]", "", System.Text.RegularExpressions.RegexOptions.IgnoreCase );//分离出字母
             column = ToIndex( letters );
 
             // The A1 row number is one-based, so 1 is subtracted.
