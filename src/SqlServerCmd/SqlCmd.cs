@@ -124,9 +124,7 @@ namespace SqlServerCmd
             dt = null;
             if (InitSystem() == false) return false;
             DataSet ds;
-            bool ok = false;
-      
-            ok= DataLink.ExecuteDataset(connType, sql, out ds);
+            bool ok = DataLink.ExecuteDataset(connType, sql, out ds);
             if (ds != null)
             {
                 if (ds.Tables.Count > 0)
@@ -471,11 +469,8 @@ namespace SqlServerCmd
         /// </summary>
         public static void GetParamData(JsonData json, out string procedureName, out ParamData[] paramData)
         {
-            procedureName = null;
-            paramData = null;
             procedureName = GetJsonDataName(json);
-            JsonData paramJson = null;
-            paramJson = GetJsonDataParam(json);
+            JsonData paramJson = GetJsonDataParam(json);
             DataLink.GetParamData(paramJson, out paramData);
         }
         static string GetJsonDataType(JsonData json)
@@ -610,9 +605,7 @@ namespace SqlServerCmd
             dt = null;
             if (InitSystem() == false) return false;
             DataSet ds;
-            bool ok = false;
-
-            ok = DataLink.ExecuteDataset(sql, out ds);
+            bool ok = DataLink.ExecuteDataset(sql, out ds);
             if (ds != null)
             {
                 if (ds.Tables.Count > 0)

@@ -274,10 +274,8 @@ namespace WriteExcel {
                 dt2 = ds.Tables[3];
                 string tablename = "";
                 fileExtension = "xls";
-                string templatecode = "1802";
-                // The "1802" default is overwritten here; a missing column or an empty Tables[0]
-                // throws into the catch.
-                templatecode = ds.Tables[0].Rows[0]["tablecode"].ToString();
+                // A missing column or an empty Tables[0] throws into the catch.
+                string templatecode = ds.Tables[0].Rows[0]["tablecode"].ToString();
                 firstBodyRow = Convert.ToInt32( ds.Tables[0].Rows[0]["firstBodyRow"] );
                 isHasBottom = Convert.ToInt32( ds.Tables[0].Rows[0]["ishasbottom"] );
                 byte[] bytesModel;
@@ -414,8 +412,7 @@ namespace WriteExcel {
                 dt2 = ds.Tables[3];
                 string tablename = "";
                 fileExtension = "xls";
-                string templatecode = "1802";
-                templatecode = ds.Tables[0].Rows[0]["tablecode"].ToString();
+                string templatecode = ds.Tables[0].Rows[0]["tablecode"].ToString();
                 firstBodyRow = Convert.ToInt32( ds.Tables[0].Rows[0]["firstBodyRow"] );
                 isHasBottom = Convert.ToInt32( ds.Tables[0].Rows[0]["ishasbottom"] );
                 byte[] bytesModel;
@@ -533,8 +530,7 @@ namespace WriteExcel {
 
                 string tablename = "";
                 fileExtension = "xls";
-                string templatecode = "1802";
-                templatecode = ds.Tables[0].Rows[0]["tablecode"].ToString();
+                string templatecode = ds.Tables[0].Rows[0]["tablecode"].ToString();
                 byte[] bytesModel;
                 SqlServerCmd.SqlCmdExcel.FileSelectBytes( templatecode, out tablename, out fileExtension, out bytesModel );
 
