@@ -329,8 +329,9 @@ namespace WriteExcel {
                             cell = row.CreateCell( j );
                             try {
                                 // A column is numeric when dt1 row 0 holds "1" at the same index.
-                                // Values that fail to convert, and a dt1 narrower than dt, leave
-                                // the cell empty because the exception is swallowed per cell.
+                                // The exception is swallowed per cell: a value that fails to
+                                // convert leaves 0 in the cell, already made numeric, and a dt1
+                                // narrower than dt leaves the cell empty.
                                 if ( dt1.Rows[0][j].ToString() == "1" ) {
                                     cell.SetCellType( CellType.Numeric );
                                     cell.SetCellValue( Convert.ToDouble( dt.Rows[i][j] ) );
@@ -913,7 +914,7 @@ namespace WriteExcel {
         }
         /// <summary>
         /// dt1 row 0 marks numeric columns with "1"; dt holds the body. A failed conversion leaves
-        /// that one cell empty.
+        /// 0 in that one cell.
         /// </summary>
         private static bool CreateSheet15( DataTable dt1, DataTable dt, ISheet sheet ) {
             bool flag = false;
