@@ -3004,7 +3004,6 @@ namespace WriteExcel {
                 dt3 = ds.Tables[3];
                 dt4 = ds.Tables[4];
                 tableName = "";
-                tableType = "2005";
                 tableType = dt0.Rows[0]["tabletype"].ToString();
                 // Counts rows across all five tables to choose the format.
                 int totalRowCount = dt0.Rows.Count + dt1.Rows.Count + dt2.Rows.Count + dt3.Rows.Count + dt4.Rows.Count;
@@ -3312,7 +3311,7 @@ namespace WriteExcel {
         }
 
         /// <summary>
-        /// Creates the shared centered style used by no writer shown here.
+        /// Creates the shared centered style, which no writer uses.
         /// </summary>
         private static void WriteHead2005_Style_center( IWorkbook wk ) {
             CellStyle_center = wk.CreateCellStyle();
