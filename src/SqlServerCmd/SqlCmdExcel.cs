@@ -357,7 +357,7 @@ namespace SqlServerCmd
         public static string DataSetToJson(DataSet ds)
         {
             // Produces unquoted keys T1, T2 and so on, with single-quoted values in which a
-            // backslash, a quote and a line break are escaped. The result is JavaScript-style
+            // backslash, a single quote and a line break are escaped. The result is JavaScript-style
             // text, not strict JSON.
             string jsonString = string.Empty;
             try

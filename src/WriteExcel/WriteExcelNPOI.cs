@@ -21,7 +21,7 @@ namespace WriteExcel {
         //整个excel文件对象
         public DataTable excelDataTable;
 
-        //2005报表 边框样式 (one a thread, so reports written at the same time keep their own)
+        //2005报表 边框样式 (one per thread, so reports written at the same time keep their own)
         [ThreadStatic]
         private static ICellStyle CellStyle_Border;
         //2005报表 居中样式
@@ -2716,9 +2716,7 @@ namespace WriteExcel {
 
             // Sheets after the first hold layout data only and are dropped from the output.
             RemoveSheetNoUsing( wk );
-            FileStream wr;
-
-            using ( wr = new FileStream( file1, FileMode.Create ) ) {
+            using ( FileStream wr = new FileStream( file1, FileMode.Create ) ) {
                 wk.Write( wr );
             }
         }
